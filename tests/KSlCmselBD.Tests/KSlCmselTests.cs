@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KSlCmselBD;
 using Xunit;
@@ -10,6 +11,7 @@ public class KSlCmselTests : IDisposable
     int g_puerto;
     ServiceHost g_host;
     KSlCmsel g_kactus = new KSlCmsel();
+    object g_owner;
 
     public KSlCmselTests()
     {
@@ -26,6 +28,25 @@ public class KSlCmselTests : IDisposable
         g_host.Abort();
     }
 
+    void Login()
+    {
+        object dataOut;
+        string txtError;
+        Assert.Equal(0, g_kactus.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out txtError));
+    }
+
+    // El proveedor vive en un almacen compartido por todo el proceso: cada prueba usa el suyo.
+    string Proveedor()
+    {
+        return "dsp" + g_puerto;
+    }
+
+    void ReabrirServidor()
+    {
+        g_host.Abort();
+        g_host = KSlCmselWCF.Program.Abrir(g_puerto);
+    }
+
     [Fact]
     public void ProgramLogin_RechazaUsuarioVacioYAceptaElValido()
     {
@@ -35,5 +56,110 @@ public class KSlCmselTests : IDisposable
         Assert.Equal("Usuario no valido", txtError);
         Assert.Equal(0, g_kactus.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out txtError));
         Assert.Equal(new object[] { "ana" }, dataOut);
+    }
+
+    [Fact]
+    public void Proveedor_AplicaFilasYLasLee()
+    {
+        Login();
+        int errores, recs;
+        Assert.Equal(DBNull.Value, g_kactus.AS_ApplyUpdates(Proveedor(), "fila1", 0, out errores, ref g_owner));
+        Assert.Equal(0, errores);
+        g_kactus.AS_ApplyUpdates(Proveedor(), new object[] { 2, "fila2" }, 0, out errores, ref g_owner);
+
+        object prms = DBNull.Value;
+        Assert.Equal(new object[] { "fila1", new object[] { 2, "fila2" } }, g_kactus.AS_GetRecords(Proveedor(), -1, out recs, 0, null, ref prms, ref g_owner));
+        Assert.Equal(2, recs);
+        Assert.Equal("", prms);
+        Assert.Equal(new object[] { "" }, g_kactus.AS_GetParams(Proveedor(), ref g_owner));
+
+        object[] anidados = { new object[] { "id", 7 } };
+        prms = anidados;
+        Assert.Equal(new object[] { "fila1" }, g_kactus.AS_GetRecords(Proveedor(), 1, out recs, 0, "", ref prms, ref g_owner));
+        Assert.Equal(anidados, g_kactus.AS_GetParams(Proveedor(), ref g_owner));
+
+        prms = "p1";
+        g_kactus.AS_Execute(Proveedor(), "", ref prms, ref g_owner);
+        Assert.Equal("p1", g_kactus.AS_GetParams(Proveedor(), ref g_owner));
+        Assert.Contains(Proveedor(), ((string)g_kactus.AS_GetProviderNames()).Split(','));
+        Assert.Equal(new object[] { 2, "fila2" }, g_kactus.AS_RowRequest(Proveedor(), 1, 0, ref g_owner));
+        Assert.Equal(1, g_kactus.AS_DataRequest(Proveedor(), DBNull.Value));
+    }
+
+    [Fact]
+    public void Generic_EnviaDBNullComoArregloVacio()
+    {
+        Login();
+        object dataOut;
+        Assert.Equal(1, g_kactus.Generic(DBNull.Value, out dataOut));
+        Assert.Equal(new object[] { "" }, dataOut);
+    }
+
+    [Fact]
+    public void BuscarFechaServidor_DaElRelojDelServidor()
+    {
+        Login();
+        DateTime antes = DateTime.Now;
+        Assert.InRange(g_kactus.BuscarFechaServidor(), antes, DateTime.Now);
+    }
+
+    [Fact]
+    public void LlamadasDePrograma_Responden()
+    {
+        Login();
+        g_kactus.ActualizarSalidas("NOMINA");
+        object dataOut;
+        g_kactus.BuscarPathProgramaArreglo(new object[] { "NOM", "CON" }, "-e 1", "A", "ana", out dataOut);
+        Assert.Equal(new object[] { "NOM.exe -e 1", "CON.exe -e 1" }, dataOut);
+        Assert.Equal(3, g_kactus.GenerarRMT(new object[] { 1, 2, 3 }));
+    }
+
+    [Fact]
+    public void EjecutarSQL_DevuelveDatosOError()
+    {
+        Login();
+        g_kactus.AsignaEmpresa(new object[] { "EMP01" });
+        object dataOut;
+        string error;
+        Assert.Equal(0, g_kactus.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+        Assert.Equal(new object[] { "SELECT 1", "EMP01" }, dataOut);
+        Assert.Equal(1, g_kactus.EjecutarSQL(new object[] { "" }, out dataOut, out error));
+        Assert.Equal("La sentencia SQL esta vacia", error);
+    }
+
+    // Bajo mono, la primera llamada sobre la sesion caida lanza System.TimeoutException.
+    [Fact]
+    public void SesionCaida_ReconectaYVuelveAIngresarDondeElCodigoReintenta()
+    {
+        Login();
+        int errores, recs;
+        ReabrirServidor();
+        Assert.Equal(DBNull.Value, g_kactus.AS_ApplyUpdates(Proveedor(), "fila1", 0, out errores, ref g_owner));
+        ReabrirServidor();
+        object prms = DBNull.Value;
+        Assert.Equal(new object[] { "fila1" }, g_kactus.AS_GetRecords(Proveedor(), -1, out recs, 0, "", ref prms, ref g_owner));
+        ReabrirServidor();
+        object dataOut;
+        string error;
+        Assert.Equal(0, g_kactus.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+        ReabrirServidor();
+        COMException ex = Assert.Throws<COMException>(() => g_kactus.Generic(new object[] { 1 }, out dataOut));
+        Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+    }
+
+    [Fact]
+    public void FallaDelServidor_LlegaComoCOMException()
+    {
+        Login();
+        COMException ex = Assert.Throws<COMException>(() => g_kactus.AS_GetParams("noexiste", ref g_owner));
+        Assert.Equal("El proveedor noexiste no existe", ex.Message);
+    }
+
+    [Fact]
+    public void Dispose_CierraElCanal()
+    {
+        Login();
+        g_kactus.Dispose();
+        Assert.Throws<COMException>(() => g_kactus.BuscarFechaServidor());
     }
 }
