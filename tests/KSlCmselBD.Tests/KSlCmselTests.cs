@@ -12,6 +12,8 @@ public class KSlCmselTests : IDisposable
     ServiceHost g_host;
     KSlCmsel g_kactus = new KSlCmsel();
     object g_owner;
+    // El almacen de proveedores es de todo el proceso: cada prueba usa el suyo.
+    string g_proveedor = "dsp" + Guid.NewGuid().ToString("N");
 
     public KSlCmselTests()
     {
@@ -33,12 +35,6 @@ public class KSlCmselTests : IDisposable
         object dataOut;
         string txtError;
         Assert.Equal(0, g_kactus.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out txtError));
-    }
-
-    // El proveedor vive en un almacen compartido por todo el proceso: cada prueba usa el suyo.
-    string Proveedor()
-    {
-        return "dsp" + g_puerto;
     }
 
     void ReabrirServidor()
@@ -63,27 +59,27 @@ public class KSlCmselTests : IDisposable
     {
         Login();
         int errores, recs;
-        Assert.Equal(DBNull.Value, g_kactus.AS_ApplyUpdates(Proveedor(), "fila1", 0, out errores, ref g_owner));
+        Assert.Equal(DBNull.Value, g_kactus.AS_ApplyUpdates(g_proveedor, "fila1", 0, out errores, ref g_owner));
         Assert.Equal(0, errores);
-        g_kactus.AS_ApplyUpdates(Proveedor(), new object[] { 2, "fila2" }, 0, out errores, ref g_owner);
+        g_kactus.AS_ApplyUpdates(g_proveedor, new object[] { 2, "fila2" }, 0, out errores, ref g_owner);
 
         object prms = DBNull.Value;
-        Assert.Equal(new object[] { "fila1", new object[] { 2, "fila2" } }, g_kactus.AS_GetRecords(Proveedor(), -1, out recs, 0, null, ref prms, ref g_owner));
+        Assert.Equal(new object[] { "fila1", new object[] { 2, "fila2" } }, g_kactus.AS_GetRecords(g_proveedor, -1, out recs, 0, null, ref prms, ref g_owner));
         Assert.Equal(2, recs);
         Assert.Equal("", prms);
-        Assert.Equal(new object[] { "" }, g_kactus.AS_GetParams(Proveedor(), ref g_owner));
+        Assert.Equal(new object[] { "" }, g_kactus.AS_GetParams(g_proveedor, ref g_owner));
 
         object[] anidados = { new object[] { "id", 7 } };
         prms = anidados;
-        Assert.Equal(new object[] { "fila1" }, g_kactus.AS_GetRecords(Proveedor(), 1, out recs, 0, "", ref prms, ref g_owner));
-        Assert.Equal(anidados, g_kactus.AS_GetParams(Proveedor(), ref g_owner));
+        Assert.Equal(new object[] { "fila1" }, g_kactus.AS_GetRecords(g_proveedor, 1, out recs, 0, "", ref prms, ref g_owner));
+        Assert.Equal(anidados, g_kactus.AS_GetParams(g_proveedor, ref g_owner));
 
         prms = "p1";
-        g_kactus.AS_Execute(Proveedor(), "", ref prms, ref g_owner);
-        Assert.Equal("p1", g_kactus.AS_GetParams(Proveedor(), ref g_owner));
-        Assert.Contains(Proveedor(), ((string)g_kactus.AS_GetProviderNames()).Split(','));
-        Assert.Equal(new object[] { 2, "fila2" }, g_kactus.AS_RowRequest(Proveedor(), 1, 0, ref g_owner));
-        Assert.Equal(1, g_kactus.AS_DataRequest(Proveedor(), DBNull.Value));
+        g_kactus.AS_Execute(g_proveedor, "", ref prms, ref g_owner);
+        Assert.Equal("p1", g_kactus.AS_GetParams(g_proveedor, ref g_owner));
+        Assert.Contains(g_proveedor, ((string)g_kactus.AS_GetProviderNames()).Split(','));
+        Assert.Equal(new object[] { 2, "fila2" }, g_kactus.AS_RowRequest(g_proveedor, 1, 0, ref g_owner));
+        Assert.Equal(1, g_kactus.AS_DataRequest(g_proveedor, DBNull.Value));
     }
 
     [Fact]
@@ -134,10 +130,10 @@ public class KSlCmselTests : IDisposable
         Login();
         int errores, recs;
         ReabrirServidor();
-        Assert.Equal(DBNull.Value, g_kactus.AS_ApplyUpdates(Proveedor(), "fila1", 0, out errores, ref g_owner));
+        Assert.Equal(DBNull.Value, g_kactus.AS_ApplyUpdates(g_proveedor, "fila1", 0, out errores, ref g_owner));
         ReabrirServidor();
         object prms = DBNull.Value;
-        Assert.Equal(new object[] { "fila1" }, g_kactus.AS_GetRecords(Proveedor(), -1, out recs, 0, "", ref prms, ref g_owner));
+        Assert.Equal(new object[] { "fila1" }, g_kactus.AS_GetRecords(g_proveedor, -1, out recs, 0, "", ref prms, ref g_owner));
         ReabrirServidor();
         object dataOut;
         string error;
