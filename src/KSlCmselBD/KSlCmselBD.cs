@@ -61,11 +61,7 @@ namespace KSlCmselBD
             catch (System.TimeoutException error)
             {
                 InicializaServer();
-                var a = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (a == null)
-                    return System.DBNull.Value;
-                else
-                    return a;
+                throw new COMException(error.GetType().FullName + Message);
             }
             catch (Exception error) { throw new COMException(error.GetType().FullName + error.Message); }
         }
@@ -212,13 +208,13 @@ namespace KSlCmselBD
             {
                 p_data_out = 0;
                 p_txtError = error.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException error)
             {
                 p_data_out = 0;
                 p_txtError = error.Message;
-                return 0;
+                return 1;
             }
             catch (Exception error) { throw new COMException(error.Message); }
         }
@@ -340,11 +336,7 @@ namespace KSlCmselBD
             catch (System.TimeoutException error)
             {
                 InicializaServer();
-                object[] _pDataIN = (object[])pDataIN;
-                object[] _pDataOUT;
-                System.Int32 result = com.EjecutarSQL(_pDataIN, out _pDataOUT, out pStError);
-                pDataOUT = _pDataOUT;
-                return result;
+                throw new COMException(error.GetType().FullName + "  " + Message);
             }
             catch (System.Exception error) { throw new COMException(error.GetType().FullName + "  " + error.Message); }
         }

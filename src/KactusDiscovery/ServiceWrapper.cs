@@ -14,7 +14,7 @@ namespace KactusDiscovery
         // El binding va en codigo: una DLL cargada por COM no lee archivo de configuracion propio.
         public ServiceWrapper(string valueA, string valueB)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
             TiposConocidosBehavior.Aplicar(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }

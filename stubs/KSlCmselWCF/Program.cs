@@ -13,7 +13,7 @@ namespace KSlCmselWCF
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(KSlCmselWCF));
-            var endpoint = host.AddServiceEndpoint(typeof(IKSlCmselWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KSlCmselWCF");
+            var endpoint = host.AddServiceEndpoint(typeof(IKSlCmselWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KSlCmselWCF");
             KactusDiscovery.TiposConocidosBehavior.Aplicar(endpoint.Contract);
             host.Open();
             return host;

@@ -52,6 +52,8 @@ public class KSlCmselTests : IDisposable
         Assert.Equal("Usuario no valido", txtError);
         Assert.Equal(0, g_kactus.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out txtError));
         Assert.Equal(new object[] { "ana" }, dataOut);
+        g_host.Abort();
+        Assert.Equal(1, g_kactus.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out txtError));
     }
 
     [Fact]
@@ -124,12 +126,14 @@ public class KSlCmselTests : IDisposable
     }
 
     // Bajo mono, la primera llamada sobre la sesion caida lanza System.TimeoutException.
+    // Tras un tiempo vencido AS_ApplyUpdates y EjecutarSQL reconectan sin reenviar: el servidor pudo haberlos ejecutado.
     [Fact]
     public void SesionCaida_ReconectaYVuelveAIngresarDondeElCodigoReintenta()
     {
         Login();
         int errores, recs;
         ReabrirServidor();
+        Assert.Throws<COMException>(() => g_kactus.AS_ApplyUpdates(g_proveedor, "fila1", 0, out errores, ref g_owner));
         Assert.Equal(DBNull.Value, g_kactus.AS_ApplyUpdates(g_proveedor, "fila1", 0, out errores, ref g_owner));
         ReabrirServidor();
         object prms = DBNull.Value;
@@ -137,6 +141,7 @@ public class KSlCmselTests : IDisposable
         ReabrirServidor();
         object dataOut;
         string error;
+        Assert.Throws<COMException>(() => g_kactus.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         Assert.Equal(0, g_kactus.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
         ReabrirServidor();
         COMException ex = Assert.Throws<COMException>(() => g_kactus.Generic(new object[] { 1 }, out dataOut));
