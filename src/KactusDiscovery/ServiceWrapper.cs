@@ -10,11 +10,11 @@ namespace KactusDiscovery
     {
         public T Channel;
 
-        // valueA: host:puerto del servidor de aplicaciones; valueB: nombre del servicio.
+        // servidor: host:puerto del servidor de aplicaciones; servicio: nombre del servicio.
         // El binding va en codigo: una DLL cargada por COM no lee archivo de configuracion propio.
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string servidor, string servicio)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), new EndpointAddress("net.tcp://" + servidor + "/" + servicio));
             TiposConocidosBehavior.Aplicar(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
