@@ -289,9 +289,7 @@ namespace KSlCmselBD
             try
             {
                 object[] _pDataIN = (object[])pDataIN;
-
-                System.Int32 result = com.GenerarRMT(_pDataIN);
-                return result;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (System.ServiceModel.FaultException error) { throw new COMException(error.Message); }
             catch (System.ServiceModel.CommunicationException error) { throw new COMException(error.GetType().FullName + "  " + Message); }
